@@ -8,10 +8,10 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using ZoomLa.BLL;
-using ZoomLa.Common;
-using ZoomLa.Components;
-using ZoomLa.Model;
+using EvreTix.BLL;
+using EvreTix.Common;
+using EvreTix.Components;
+using EvreTix.Model;
 using System.Xml;
 
 public partial class Forum_Default : System.Web.UI.Page

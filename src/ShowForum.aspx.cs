@@ -220,7 +220,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
 
                 string tempGroup = strForums.ToString().Replace("{GroupName}", xmldg.ForumName);
                 tempGroup = tempGroup.Replace("{Groupid}", xmldg.ForumID.ToString());
-                tempGroup = tempGroup.Replace("Default.aspx?gid=", "ShowForum.aspx?fid=");
+                tempGroup = tempGroup.Replace("Default.aspx?ghid=", "ShowForum.aspx?fid=");
 
                 IList<M_BBS_Forums> fmlist = fll.GetListByGroupID(xmldg.ForumID);
                 StringBuilder tempRow = new StringBuilder();

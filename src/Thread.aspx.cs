@@ -113,9 +113,9 @@ public partial class Forum_Thread : System.Web.UI.Page
             }
 
 
-            if ((Request.QueryString["Currentpage"] != null))
+            if ((Request.QueryString["page"] != null))
             {
-                CurrentPageNum = System.Convert.ToInt32(Request.QueryString["Currentpage"]);
+                CurrentPageNum = System.Convert.ToInt32(Request.QueryString["page"]) - 1;
             }
 
             System.Web.UI.WebControls.PagedDataSource dtsPostList = new System.Web.UI.WebControls.PagedDataSource();
@@ -227,21 +227,21 @@ public partial class Forum_Thread : System.Web.UI.Page
             }
             else
             {
-                lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?page=" + 1 + "&fid=" + this.fid + "'>1....</a>";
-                lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?page=" + 1 + "&fid=" + this.fid + "'>1....</a>";
-                lblPage1.Text = lblPage1.Text + "<a  href='Thread.aspx?page=" + (i - 1) + "&fid=" + this.fid + "'><div class='tubiao'><img src='Themes/default/arrow_left.gif'/></div></a>";
-                lblPage2.Text = lblPage2.Text + "<a  href='Thread.aspx?page=" + (i - 1) + "&fid=" + this.fid + "'><div class='tubiao'><img src='Themes/default/arrow_left.gif'/></div></a>";
-                lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?fid=" + this.fid + "&page=" + (i - 2) + "'>" + (i - 2) + "</a>";
-                lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?fid=" + this.fid + "&page=" + (i - 1) + "'>" + (i - 1) + "</a>";
-                lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?fid=" + this.fid + "&page=" + (i - 2) + "'>" + (i - 2) + "</a>";
-                lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?fid=" + this.fid + "&page=" + (i - 1) + "'>" + (i - 1) + "</a>";
+                lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&page=" + 1 + "&fid=" + this.fid + "'>1....</a>";
+                lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&page=" + 1 + "&fid=" + this.fid + "'>1....</a>";
+                lblPage1.Text = lblPage1.Text + "<a  href='Thread.aspx?ThreadID=" + this.tid + "&page=" + (i - 1) + "&fid=" + this.fid + "'><div class='tubiao'><img src='Themes/default/arrow_left.gif'/></div></a>";
+                lblPage2.Text = lblPage2.Text + "<a  href='Thread.aspx?ThreadID=" + this.tid + "&page=" + (i - 1) + "&fid=" + this.fid + "'><div class='tubiao'><img src='Themes/default/arrow_left.gif'/></div></a>";
+                lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&fid=" + this.fid + "&page=" + (i - 2) + "'>" + (i - 2) + "</a>";
+                lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&fid=" + this.fid + "&page=" + (i - 1) + "'>" + (i - 1) + "</a>";
+                lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&fid=" + this.fid + "&page=" + (i - 2) + "'>" + (i - 2) + "</a>";
+                lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&fid=" + this.fid + "&page=" + (i - 1) + "'>" + (i - 1) + "</a>";
                 for (int k = i; k <= i + 7; k++)
                 {
-                    lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?page=" + k + "&fid=" + this.fid + "'>" + k + "</a>";
-                    lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?page=" + k + "&fid=" + this.fid + "'>" + k + "</a>";
+                    lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&page=" + k + "&fid=" + this.fid + "'>" + k + "</a>";
+                    lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&page=" + k + "&fid=" + this.fid + "'>" + k + "</a>";
                 }
-                lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?fid=" + this.fid + "&page=" + pages + "'>...." + pages + "</a>";
-                lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?fid=" + this.fid + "&page=" + pages + "'>...." + pages + "</a>";
+                lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&fid=" + this.fid + "&page=" + pages + "'>...." + pages + "</a>";
+                lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&fid=" + this.fid + "&page=" + pages + "'>...." + pages + "</a>";
             }
             if (i < pages)
             {

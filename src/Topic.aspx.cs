@@ -5,10 +5,10 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using ZoomLa.BLL;
-using ZoomLa.Model;
-using ZoomLa.Components;
-using ZoomLa.Common;
+using EvreTix.BLL;
+using EvreTix.Model;
+using EvreTix.Components;
+using EvreTix.Common;
 
 public class Forum_Topic : System.Web.UI.Page
 {

@@ -5,10 +5,10 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using ZoomLa.BLL;
-using ZoomLa.Common;
-using ZoomLa.Components;
-using ZoomLa.Model;
+using EvreTix.BLL;
+using EvreTix.Common;
+using EvreTix.Components;
+using EvreTix.Model;
 
 public partial class Forum_login : System.Web.UI.Page
 {
@@ -28,7 +28,6 @@ public partial class Forum_login : System.Web.UI.Page
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
     {
-        this.ull.CheckIsLogin();
         Literal1.Text = SiteConfig.BbsBasicSettingsConfig.ForumName;
         HtmlMeta h1 = new HtmlMeta();
         HtmlMeta h2 = new HtmlMeta();
