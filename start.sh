@@ -14,4 +14,4 @@ trap exit INT TERM
 fastcgi-mono-server4 /applications=/Forum:"$src" /socket=tcp:127.0.0.1:"$FCGI_PORT" &
 nginx -p "$run" -c "$run/nginx.conf" &
 echo "Forum: http://127.0.0.1:$PORT/Forum/Default.aspx"
-wait
+wait -n
