@@ -14,13 +14,13 @@
     </div>
     <div id="PageTopBody" runat="server"></div>
     <div id="ad_text" runat="server"></div>
-    <p>会员总数: <asp:Label ID="UserTotal" runat="server" />, 今日主题: <asp:Label ID="lblNum" runat="server" />, 零点主题: <asp:Label ID="lblBeforeNum" runat="server" /></p>
+    <p>会员总数: <asp:Label ID="UserTotal" runat="server" />, 今日主题: <asp:Label ID="lblNum" runat="server" />, 昨日主题: <asp:Label ID="lblBeforeNum" runat="server" /></p>
     <asp:Literal ID="FourmList" runat="server" />
     <div class="mainbox">
         <h3>最新主题</h3>
         <ul>
         <asp:Repeater ID="Repeater1" runat="server">
-            <ItemTemplate><li><a href="Thread.aspx?ThreadID=<%# Eval("ThreadID") %>&amp;FID=<%# Eval("ForumID") %>"><%# Eval("Topic") %></a> <cite><%# Eval("PostAuthor") %></cite></li></ItemTemplate>
+            <ItemTemplate><li><a href="Thread.aspx?ThreadID=<%# Eval("ThreadID") %>&amp;FID=<%# Eval("ForumID") %>"><%# Server.HtmlEncode(Eval("Topic").ToString()) %></a> <cite><%# Eval("PostAuthor") %></cite></li></ItemTemplate>
         </asp:Repeater>
         </ul>
     </div>

@@ -115,9 +115,8 @@ public partial class Forum_Default : System.Web.UI.Page
             string strDate1 = DateTime.Now.Date.ToShortDateString() + " 00:00:00";
             string strDate2 = DateTime.Now.Date.ToShortDateString() + " 23:59:59";
             lblNum.Text = bt.seleectCountByToday(strDate1, strDate2).Rows.Count.ToString();
-            // Both bounds are strDate1, so this count covers only the instant of midnight at the
-            // start of today.
-            lblBeforeNum.Text = bt.SelectCountByTime(strDate1, strDate1).Rows.Count.ToString();
+            // The same day bounds one day back: yesterday's threads.
+            lblBeforeNum.Text = bt.SelectCountByTime(DateTime.Now.Date.AddDays(-1).ToShortDateString() + " 00:00:00", DateTime.Now.Date.AddDays(-1).ToShortDateString() + " 23:59:59").Rows.Count.ToString();
             #region 首屏广告
             Literal ltHeaderBanner = new Literal();
             ltHeaderBanner.Text = SiteConfig.BbsAdvancedSet.TopRightBanner;
@@ -483,8 +482,8 @@ public partial class Forum_Default : System.Web.UI.Page
         }
         else
         {
-            // The checks are cumulative, so the largest threshold reached wins. Any gap of 7 days
-            // or more shows "seven days ago", and the weekday-free wording never goes past that.
+            // The checks are cumulative, so the largest threshold reached wins. A gap of 7 days
+            // or more shows its number of days.
             if (ts.Days >= 1)
             {
                 dateDiff = " 昨天 " + MostDate.ToShortTimeString();
@@ -515,7 +514,7 @@ public partial class Forum_Default : System.Web.UI.Page
 
             if (ts.Days >= 7)
             {
-                dateDiff = " 七天前";
+                dateDiff = " " + ts.Days + "天前";
             }
         }
 

@@ -31,14 +31,14 @@
         <asp:Repeater ID="ShowList" runat="server">
             <ItemTemplate>
         <tr class="sticky"><td><%# GetThreadImg(Eval("ThreadID")) %></td><td><%# GetThreadEmoticon(Eval("ThreadID")) %></td>
-            <th><a href="ShowForum.aspx?fid=<%# Eval("ForumID") %>&amp;type=<%# Server.UrlEncode(Eval("Category").ToString()) %>"><%# getcategory(Eval("Category").ToString()) %></a> <a href="Thread.aspx?ThreadID=<%# Eval("ThreadID") %>&amp;FID=<%# Eval("ForumID") %>"><%# Eval("Topic") %></a> <%# GetJingImg(Eval("ThreadID")) %></th>
+            <th><a href="ShowForum.aspx?fid=<%# Eval("ForumID") %>&amp;type=<%# Server.UrlEncode(Eval("Category").ToString()) %>"><%# getcategory(Eval("Category").ToString()) %></a> <a href="Thread.aspx?ThreadID=<%# Eval("ThreadID") %>&amp;FID=<%# Eval("ForumID") %>"><%# Server.HtmlEncode(Eval("Topic").ToString()) %></a> <%# GetJingImg(Eval("ThreadID")) %></th>
             <td><%# Eval("PostAuthor") %> <%# GetDayDiff(Eval("PostTime").ToString()) %></td><td><%# Eval("TotalReplies") %> / <%# Eval("TotalViews") %></td></tr>
             </ItemTemplate>
         </asp:Repeater>
         <asp:Repeater ID="PostList" runat="server">
             <ItemTemplate>
         <tr><td><%# GetThreadImg(Eval("ThreadID")) %></td><td><%# GetThreadEmoticon(Eval("ThreadID")) %></td>
-            <th><a href="ShowForum.aspx?fid=<%# Eval("ForumID") %>&amp;type=<%# Server.UrlEncode(Eval("Category").ToString()) %>"><%# getcategory(Eval("Category").ToString()) %></a> <a href="Thread.aspx?ThreadID=<%# Eval("ThreadID") %>&amp;FID=<%# Eval("ForumID") %>"><%# Eval("Topic") %></a> <%# GetJingImg(Eval("ThreadID")) %></th>
+            <th><a href="ShowForum.aspx?fid=<%# Eval("ForumID") %>&amp;type=<%# Server.UrlEncode(Eval("Category").ToString()) %>"><%# getcategory(Eval("Category").ToString()) %></a> <a href="Thread.aspx?ThreadID=<%# Eval("ThreadID") %>&amp;FID=<%# Eval("ForumID") %>"><%# Server.HtmlEncode(Eval("Topic").ToString()) %></a> <%# GetJingImg(Eval("ThreadID")) %></th>
             <td><%# Eval("PostAuthor") %> <%# GetDayDiff(Eval("PostTime").ToString()) %></td><td><%# Eval("TotalReplies") %> / <%# Eval("TotalViews") %></td></tr>
             </ItemTemplate>
         </asp:Repeater>

@@ -37,6 +37,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
     int CurrentPageNum;
     protected void Page_Load(object sender, EventArgs e)
     {
+        fid = DataConverter.CLng(Request.QueryString["fid"]);
 
         if (!IsPostBack)
         {
@@ -100,7 +101,6 @@ public partial class Forum_ShowForum : System.Web.UI.Page
             PageTopBody.InnerHtml = SiteConfig.BbsAdvancedSet.PageTopBody;
 
 
-            fid = DataConverter.CLng(Request.QueryString["fid"]);
 
             M_BBS_Forums fmodel = GetFroumName(fid);
             ForumName.Text = ForumList(fid) + "帖子列表";
@@ -268,7 +268,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
                         cRow = cRow.Replace("{TotalThreads}", subForum.TotalThreads.ToString());
                         cRow = cRow.Replace("{TotalPosts}", (subForum.TotalPosts + subForum.TotalThreads).ToString());
                         cRow = cRow.Replace("{MostRecentThreadID}", subForum.MostRecentThreadID.ToString());
-                        cRow = cRow.Replace("{MostRecentPostSubject}", BaseClass.CutText(subForum.MostRecentPostSubject, 34, "..."));
+                        cRow = cRow.Replace("{MostRecentPostSubject}", Server.HtmlEncode(BaseClass.CutText(subForum.MostRecentPostSubject, 34, "...")));
                         cRow = cRow.Replace("{MostRecentPostDate}", subForum.MostRecentPostDate.ToString());
                         cRow = cRow.Replace("{MostRecentPostAuthor}", Server.UrlEncode(subForum.MostRecentPostAuthor));
                         cRow = cRow.Replace("{forumwidth}", (100 / displayMode).ToString() + "%");
@@ -359,6 +359,11 @@ public partial class Forum_ShowForum : System.Web.UI.Page
             PagedDataSource objPage = new PagedDataSource();
             objPage.DataSource = _dt.DefaultView;
 
+            if (Request.QueryString["Currentpage"] != null)
+            {
+                CurrentPageNum = Convert.ToInt32(Request.QueryString["Currentpage"]);
+            }
+
             objPage.CurrentPageIndex = CurrentPageNum;
             objPage.PageSize = 10;
             // 获得list中一页的行数。
@@ -429,11 +434,6 @@ public partial class Forum_ShowForum : System.Web.UI.Page
                 EndPage.Text = "尾页";
             }
             Bind();
-
-            if (Request.QueryString["Currentpage"] != null)
-            {
-                CurrentPageNum = Convert.ToInt32(Request.QueryString["Currentpage"]);
-            }
 
 
 
@@ -543,7 +543,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
                     }
                     else
                     {
-                        for (int i = pageAllCount - 10; i <= pageAllCount; i++)
+                        for (int i = Math.Max(pageAllCount - 10, 1); i <= pageAllCount; i++)
                         {
 
                             Label1.Text += "<a href='ShowForum.aspx?page=" + i + "&fid=" + fid + "&type=" + type + "'>" + i + "</a>";
@@ -559,7 +559,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
                     Label2.Text += "<a href='ShowForum.aspx?page=" + 1 + "&fid=" + fid + "&type=" + type + "'>1....</a>";
                     Label1.Text += "<a  href='ShowForum.aspx?page=" + (pageIndex - 1) + "&fid=" + fid + "&type=" + type + "'><div class='tubiao'><img src='Themes/default/arrow_left.gif'/></div></a>";
                     Label2.Text += "<a  href='ShowForum.aspx?page=" + (pageIndex - 1) + "&fid=" + fid + "&type=" + type + "'><div class='tubiao'><img src='Themes/default/arrow_left.gif'/></div></a>";
-                    for (int i = pageIndex - 10; i <= pageIndex; i++)
+                    for (int i = Math.Max(pageIndex - 10, 1); i <= pageIndex; i++)
                     {
 
                         Label1.Text += "<a href='ShowForum.aspx?page=" + i + "&fid=" + fid + "&type=" + type + "'>" + i + "</a>";
@@ -844,7 +844,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
             }
             if (diffTime.Days >= 7)
             {
-                diff = " 7 天前";
+                diff = " " + diffTime.Days + " 天前";
             }
         }
 

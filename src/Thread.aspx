@@ -33,7 +33,7 @@
             <p>注册: <%# GetRegisterTime(Eval("PostAuthor").ToString()) %></p>
         </div>
         <p>发表于 <%# GetDayDiff(Eval("PostDate").ToString()) %></p>
-        <div class="body"><%# Eval("Body") %></div>
+        <div class="body"><%# Server.HtmlEncode(Eval("Body").ToString()) %></div>
     </div>
         </ItemTemplate>
     </asp:Repeater>

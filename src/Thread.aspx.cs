@@ -80,13 +80,13 @@ public partial class Forum_Thread : System.Web.UI.Page
 
             model = bll.GetSelect(this.tid);
             //分面包条路径
-            ForumLink.Text = "<a href=\"ShowForum.aspx?fid=" + this.fid + "\">" + fmodel.ForumName + "</a> » " + model.Topic;
+            ForumLink.Text = "<a href=\"ShowForum.aspx?fid=" + this.fid + "\">" + fmodel.ForumName + "</a> » " + Server.HtmlEncode(model.Topic);
             postM = this.postB.GetSelectZposts(tid);
             lblPostAuthor.Text = this.postM.PostAuthor;
-            lblBody.Text = this.postM.Body;
+            lblBody.Text = Server.HtmlEncode(this.postM.Body);
             //绑定帖子标题信息
-            lblTitle.Text = model.Topic;
-            lblCont.Text = model.Description;
+            lblTitle.Text = Server.HtmlEncode(model.Topic);
+            lblCont.Text = Server.HtmlEncode(model.Description);
             //绑定楼主用户信息
             lblUserName.Text = model.PostAuthor;
             string p = model.PostAuthor;
@@ -204,7 +204,7 @@ public partial class Forum_Thread : System.Web.UI.Page
                 }
                 else
                 {
-                    for (z = pages - 10; z <= pages; z++)
+                    for (z = Math.Max(pages - 10, 1); z <= pages; z++)
                     {
                         lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&page=" + z + "&fid=" + this.fid + "'>" + z + "</a>";
                         lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&page=" + z + "&fid=" + this.fid + "'>" + z + "</a>";
@@ -219,7 +219,7 @@ public partial class Forum_Thread : System.Web.UI.Page
                 lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&page=" + 1 + "&fid=" + this.fid + "'>1....</a>";
                 lblPage1.Text = lblPage1.Text + "<a  href='Thread.aspx?ThreadID=" + this.tid + "&page=" + (i - 1) + "&fid=" + this.fid + "'><div class='tubiao'><img src='Themes/default/arrow_left.gif'/></div></a>";
                 lblPage2.Text = lblPage2.Text + "<a  href='Thread.aspx?ThreadID=" + this.tid + "&page=" + (i - 1) + "&fid=" + this.fid + "'><div class='tubiao'><img src='Themes/default/arrow_left.gif'/></div></a>";
-                for (int k = i - 10; k <= i; k++)
+                for (int k = Math.Max(i - 10, 1); k <= i; k++)
                 {
                     lblPage1.Text = lblPage1.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&page=" + k + "&fid=" + this.fid + "'>" + k + "</a>";
                     lblPage2.Text = lblPage2.Text + "<a href='Thread.aspx?ThreadID=" + this.tid + "&page=" + k + "&fid=" + this.fid + "'>" + k + "</a>";
@@ -365,7 +365,7 @@ public partial class Forum_Thread : System.Web.UI.Page
             }
             if (TimeDays.Days >= 7)
             {
-                TimeDiff = " 7 天前";
+                TimeDiff = " " + TimeDays.Days + " 天前";
             }
         }
         return TimeDiff;
@@ -394,10 +394,10 @@ public partial class Forum_Thread : System.Web.UI.Page
             post.ParentID = (model.PostID);
             userinfo = ull.GetLogin();
             post.PostAuthor = userinfo.UserName;
-            tll.AddThreadTotalReplies(tid);
             int result = bpost.GetInsert(post);
             if (result > 0)
             {
+                tll.AddThreadTotalReplies(tid);
                 function.JsAlert("回复成功！", "Thread.aspx?ThreadID=" + tid + "&FID=" + fid + "");
 
             }

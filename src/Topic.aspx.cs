@@ -141,12 +141,12 @@ public class Forum_Topic : System.Web.UI.Page
         mbp.PostAuthor = usfo.UserName;
         mbp.Body = TxtBody.Text;
 
-        tll.AddThreadTotalReplies(TreadID);
-        tll.AddThreadTotalViews(TreadID);
         int count = pll.GetInsert(mbp);
 
         if (count > 0)
         {
+            tll.AddThreadTotalReplies(TreadID);
+            tll.AddThreadTotalViews(TreadID);
             function.JsAlert("回贴成功！", "Thread.aspx?ThreadID=" + TreadID + "&FID=" + ForumId);
             return;
         }

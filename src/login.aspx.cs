@@ -28,6 +28,7 @@ public partial class Forum_login : System.Web.UI.Page
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
     {
+        this.ull.CheckIsLogin();
         Literal1.Text = SiteConfig.BbsBasicSettingsConfig.ForumName;
         HtmlMeta h1 = new HtmlMeta();
         HtmlMeta h2 = new HtmlMeta();

@@ -36,6 +36,7 @@ namespace ForumTests
             Assert.Contains("<td align=\"center\" style=\"width:33%;\"><b>广告一</b></td>", html);
             Assert.Contains("<span id=\"UserTotal\">3</span>", html);
             Assert.Contains("<span id=\"lblNum\">48</span>", html);
+            Assert.Contains("<span id=\"lblBeforeNum\">1</span>", html);
             Assert.Matches("当前在线 [1-9]\\d* 人, 最高记录 128 人", html);
         }
 
@@ -119,13 +120,13 @@ namespace ForumTests
             string html = visitor.Page("Thread.aspx?ThreadID=1&FID=1");
             Assert.Equal(int.Parse(views) + 1, int.Parse(site.Sql("SELECT TotalViews FROM BBS_Threads WHERE ThreadID = 1")));
             Assert.Contains("<a href=\"ShowForum.aspx?fid=1\">灌水区</a> » 置顶帖", html);
-            Assert.Contains("<span id=\"lblCont\">帖子说明</span>", html);
+            Assert.Contains("<span id=\"lblCont\">帖子说明: List&lt;T&gt; 的用法</span>", html);
             Assert.Contains("<span id=\"lblBody\">楼主正文1</span>", html);
             Assert.Contains("<img src=\"Images/face/admin.gif\" alt=\"\" />", html);
             Assert.Contains("<span id=\"lblTotalPosts\">12</span> 金钱: <span id=\"lblUserMoney\">300</span> 声望: <span id=\"lblReputation\">5</span>", html);
             Assert.Matches("<span id=\"lblUserRegisterTime\">[^<]*2009[^<]*</span>", html);
             Assert.Contains("<p>帖子: 3 金钱: 10 声望: 1</p>", html);
-            Assert.Contains("<div class=\"body\">张三的回复</div>", html);
+            Assert.Contains("<div class=\"body\">张三的回复: 用 List&lt;int&gt;</div>", html);
             Assert.Contains("<div class=\"body\">楼主的回复</div>", html);
 
             string onlyAuthor = Visitor.Read(visitor.PostBack("Thread.aspx?ThreadID=1&FID=1", ("__EVENTTARGET", "LbtnLookLz")));

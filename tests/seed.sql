@@ -12,7 +12,7 @@ INSERT INTO BBS_Forums (ForumID, GroupID, ParentID, ForumName, ForumDescription,
  (5, 1, 1, '子版块', '灌水区下的子版块', '', '', 0, 0, 0, NULL, NULL, NULL),
  (6, 1, 0, '分页版块', '', '', '', 42, 0, 0, NULL, NULL, NULL);
 INSERT INTO BBS_Threads (ThreadID, ForumID, Topic, Description, Category, PostAuthor, ThreadTop, IsLocked, PostTime) VALUES
- (1, 1, '置顶帖', '帖子说明', '有待解决', 'admin', 1, 0, datetime('now', 'localtime')),
+ (1, 1, '置顶帖', '帖子说明: List<T> 的用法', '有待解决', 'admin', 1, 0, datetime('now', 'localtime')),
  (2, 1, '锁定帖', '', '', 'admin', 0, 1, datetime('now', 'localtime')),
  (3, 1, '二十五楼', '', '', 'admin', 0, 0, datetime('now', 'localtime')),
  (4, 1, '一百五十楼', '', '', 'admin', 0, 0, datetime('now', 'localtime')),
@@ -25,7 +25,7 @@ INSERT INTO BBS_Threads (ForumID, Topic, Category, PostAuthor, PostTime)
  SELECT 6, printf('分页主题%02d', i), CASE WHEN i % 10 = 0 THEN '已答复' ELSE '' END, '张三', datetime('now', 'localtime', printf('-%d seconds', i)) FROM n;
 INSERT INTO BBS_Posts (PostID, ThreadID, ParentID, Body, PostAuthor)
  SELECT ThreadID, ThreadID, 0, '楼主正文' || ThreadID, PostAuthor FROM BBS_Threads WHERE ThreadID <= 8;
-INSERT INTO BBS_Posts (ThreadID, ParentID, Body, PostAuthor) VALUES (1, 1, '张三的回复', '张三'), (1, 1, '楼主的回复', 'admin');
+INSERT INTO BBS_Posts (ThreadID, ParentID, Body, PostAuthor) VALUES (1, 1, '张三的回复: 用 List<int>', '张三'), (1, 1, '楼主的回复', 'admin');
 WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 25)
 INSERT INTO BBS_Posts (ThreadID, ParentID, Body, PostAuthor) SELECT 3, 3, printf('回复%03d', i), '张三' FROM n;
 WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 150)

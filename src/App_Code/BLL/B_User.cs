@@ -49,11 +49,11 @@ namespace EvreTix.BLL
         }
 
         /// <summary>
-        /// Sends a signed-out visitor to the sign-in page.
+        /// Sends a signed-out visitor to the sign-in page, unless he is on it.
         /// </summary>
         public void CheckIsLogin()
         {
-            if (!CheckLogin())
+            if (!CheckLogin() && !HttpContext.Current.Request.Path.EndsWith("/login.aspx", StringComparison.OrdinalIgnoreCase))
             {
                 HttpContext.Current.Response.Redirect("login.aspx");
             }
