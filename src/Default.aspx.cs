@@ -116,7 +116,8 @@ public partial class Forum_Default : System.Web.UI.Page
             string strDate2 = DateTime.Now.Date.ToShortDateString() + " 23:59:59";
             lblNum.Text = bt.seleectCountByToday(strDate1, strDate2).Rows.Count.ToString();
             // The same day bounds one day back: yesterday's threads.
-            lblBeforeNum.Text = bt.SelectCountByTime(DateTime.Now.Date.AddDays(-1).ToShortDateString() + " 00:00:00", DateTime.Now.Date.AddDays(-1).ToShortDateString() + " 23:59:59").Rows.Count.ToString();
+            string strYesterday = DateTime.Now.Date.AddDays(-1).ToShortDateString();
+            lblBeforeNum.Text = bt.SelectCountByTime(strYesterday + " 00:00:00", strYesterday + " 23:59:59").Rows.Count.ToString();
             #region 首屏广告
             Literal ltHeaderBanner = new Literal();
             ltHeaderBanner.Text = SiteConfig.BbsAdvancedSet.TopRightBanner;
