@@ -114,7 +114,7 @@ public partial class Forum_Default : System.Web.UI.Page
             // the server's short date format, so the query side must parse that format.
             string strDate1 = DateTime.Now.Date.ToShortDateString() + " 00:00:00";
             string strDate2 = DateTime.Now.Date.ToShortDateString() + " 23:59:59";
-            lblNum.Text = bt.seleectCountByToday(strDate1, strDate2).Rows.Count.ToString();
+            lblNum.Text = bt.SelectCountByTime(strDate1, strDate2).Rows.Count.ToString();
             // The same day bounds one day back: yesterday's threads.
             string strYesterday = DateTime.Now.Date.AddDays(-1).ToShortDateString();
             lblBeforeNum.Text = bt.SelectCountByTime(strYesterday + " 00:00:00", strYesterday + " 23:59:59").Rows.Count.ToString();

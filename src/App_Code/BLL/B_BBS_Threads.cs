@@ -23,11 +23,6 @@ namespace EvreTix.BLL
             return SqlHelper.ExecuteTable("SELECT * FROM BBS_Threads" + Newest + " LIMIT 5");
         }
 
-        public DataTable seleectCountByToday(string startTime, string endTime)
-        {
-            return SelectCountByTime(startTime, endTime);
-        }
-
         /// <summary>
         /// The threads posted from startTime to endTime, two dates in the server's culture.
         /// </summary>
