@@ -102,7 +102,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
 
 
 
-            M_BBS_Forums fmodel = GetFroumName(fid);
+            M_BBS_Forums fmodel = GetForumName(fid);
             ForumName.Text = ForumList(fid) + "帖子列表";
             Forumtxt.Text = fmodel.ForumName;
             TotalThreads.Text = fmodel.TotalThreads.ToString();
@@ -628,7 +628,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
     }
 
 
-    private M_BBS_Forums GetFroumName(int fid)
+    private M_BBS_Forums GetForumName(int fid)
     {
         M_BBS_Forums model = fll.GetSelect(fid);
         return model;

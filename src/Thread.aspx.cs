@@ -99,7 +99,7 @@ public partial class Forum_Thread : System.Web.UI.Page
             lblUserMoney.Text = bbsuser.UserMoney.ToString();
             lblUserRegisterTime.Text = bbsuser.UserRegisterTime.ToLongDateString();
             lblReputation.Text = bbsuser.Reputation.ToString();
-            GetFroumName(fid);
+            GetForumName(fid);
 
             //绑定论坛帖子评论信息
             //获取评论帖子数
@@ -279,7 +279,7 @@ public partial class Forum_Thread : System.Web.UI.Page
         }
 
     }
-    private M_BBS_Forums GetFroumName(int fid)
+    private M_BBS_Forums GetForumName(int fid)
     {
         M_BBS_Forums fmodel = fll.GetSelect(fid);
         return fmodel;
