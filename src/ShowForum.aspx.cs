@@ -33,7 +33,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
     protected int fid;
     protected int pageIndex;
 
-    protected string forud = "";
+    protected string forumPath = "";
     int CurrentPageNum;
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -60,7 +60,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
             Table nTable = new Table();
             nTable.Style.Add("width", "100%");
             nTable.HorizontalAlign = HorizontalAlign.Center;
-            EvreTix.BLL.B_BBS_CustomAds badsbll = new EvreTix.BLL.B_BBS_CustomAds();
+            B_BBS_CustomAds badsbll = new B_BBS_CustomAds();
             DataTable bdt = badsbll.Select_All();
             if (bdt != null)
             {
@@ -158,11 +158,11 @@ public partial class Forum_ShowForum : System.Web.UI.Page
 
 
 
-            string sc = DataConverter.CLng(SiteConfig.BbsHomeShow.DisplayMode) > 0 ? "a" : "b";
+            string xmlKey = DataConverter.CLng(SiteConfig.BbsHomeShow.DisplayMode) > 0 ? "a" : "b";
 
             XmlDocument docForum = new XmlDocument();
             docForum.Load(Server.MapPath("Xml/ForumModel.xml"));
-            XmlNodeList xmlGroupList = docForum.SelectNodes("//forum[@Name='" + sc + "']");
+            XmlNodeList xmlGroupList = docForum.SelectNodes("//forum[@Name='" + xmlKey + "']");
 
             string str = xmlGroupList.Item(0).InnerXml;
             XmlDocument myxml1 = new XmlDocument();
@@ -177,19 +177,18 @@ public partial class Forum_ShowForum : System.Web.UI.Page
             //<!-- 版块 -->
             StringBuilder stbGroup = new StringBuilder();
             StringBuilder stbRow = new StringBuilder();
-            StringBuilder stbFourmList = new StringBuilder();
-            M_BBS_Forums xmldg = fll.GetSelect(fid);
-            sc = "b";
-            if (xmldg.ForumID > 0)
+            M_BBS_Forums parentForum = fll.GetSelect(fid);
+            xmlKey = "b";
+            if (parentForum.ForumID > 0)
             {
 
                 string xmlForumList = "a";
 
                 if (xmlForumList == "")
                 {
-                    xmlForumList = sc;
+                    xmlForumList = xmlKey;
                 }
-                int displayMode = DataConverter.CLng(xmldg.DisplayMode);
+                int displayMode = DataConverter.CLng(parentForum.DisplayMode);
                 if (displayMode > 0)
                 {
                     xmlForumList = "a";
@@ -218,18 +217,18 @@ public partial class Forum_ShowForum : System.Web.UI.Page
                 string rowTempStrForums = myxmlForums.SelectNodes("//template").Item(0).OuterXml;
 
 
-                string tempGroup = strForums.ToString().Replace("{GroupName}", xmldg.ForumName);
-                tempGroup = tempGroup.Replace("{Groupid}", xmldg.ForumID.ToString());
+                string tempGroup = strForums.Replace("{GroupName}", parentForum.ForumName);
+                tempGroup = tempGroup.Replace("{Groupid}", parentForum.ForumID.ToString());
                 tempGroup = tempGroup.Replace("Default.aspx?ghid=", "ShowForum.aspx?fid=");
 
-                IList<M_BBS_Forums> fmlist = fll.GetListByGroupID(xmldg.ForumID);
+                IList<M_BBS_Forums> fmlist = fll.GetListByGroupID(parentForum.ForumID);
                 StringBuilder tempRow = new StringBuilder();
                 int rowCount = 0;
                 int forumCount = 0;
-                string cStyle = groupTempStrForums.ToString().Replace("{GroupName}", xmldg.ForumName);
-                cStyle = groupTempStrForums.ToString().Replace("{Groupid}", xmldg.ForumID.ToString());
-                string fStyle = groupTempForums.ToString().Replace("{GroupName}", xmldg.ForumName);
-                fStyle = groupTempForums.ToString().Replace("{Groupid}", xmldg.ForumID.ToString());
+                string cStyle = groupTempStrForums.Replace("{GroupName}", parentForum.ForumName);
+                cStyle = groupTempStrForums.Replace("{Groupid}", parentForum.ForumID.ToString());
+                string fStyle = groupTempForums.Replace("{GroupName}", parentForum.ForumName);
+                fStyle = groupTempForums.Replace("{Groupid}", parentForum.ForumID.ToString());
                 if (fmlist != null)
                 {
                     foreach (M_BBS_Forums subForum in fmlist)
@@ -240,8 +239,8 @@ public partial class Forum_ShowForum : System.Web.UI.Page
                         XmlDocument myxmlRow = new XmlDocument();
                         myxmlRow.LoadXml(cRow);
 
-                        int threadCount = DataConverter.CLng(subForum.TotalThreads.ToString());
-                        int postCount = DataConverter.CLng(subForum.TotalPosts.ToString());
+                        int threadCount = subForum.TotalThreads;
+                        int postCount = subForum.TotalPosts;
                         if (threadCount == 0 && postCount == 0)
                         {
                             XmlNodeList xmlNode = myxmlRow.SelectNodes("//td[@class='forumlast']");
@@ -263,7 +262,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
                         }
 
                         cRow = cRow.Replace("{forumid}", subForum.ForumID.ToString());
-                        cRow = cRow.Replace("{forumname}", subForum.ForumName.ToString());
+                        cRow = cRow.Replace("{forumname}", subForum.ForumName);
                         cRow = cRow.Replace("{TodayPosts}", subForum.TodayPosts.ToString());
                         cRow = cRow.Replace("{TotalThreads}", subForum.TotalThreads.ToString());
                         cRow = cRow.Replace("{TotalPosts}", (subForum.TotalPosts + subForum.TotalThreads).ToString());
@@ -272,7 +271,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
                         cRow = cRow.Replace("{MostRecentPostDate}", subForum.MostRecentPostDate.ToString());
                         cRow = cRow.Replace("{MostRecentPostAuthor}", Server.UrlEncode(subForum.MostRecentPostAuthor));
                         cRow = cRow.Replace("{forumwidth}", (100 / displayMode).ToString() + "%");
-                        if (subForum.ForumDescription.ToString() != "")
+                        if (subForum.ForumDescription != "")
                         {
                             cRow = cRow.Replace("{ForumDescription}", "<p>" + subForum.ForumDescription + "</p>");
                         }
@@ -316,11 +315,6 @@ public partial class Forum_ShowForum : System.Web.UI.Page
                         DateTime most1 = DataConverter.CDate(subForum.MostRecentPostDate);
                         string diff = null;
 
-
-                        System.TimeSpan startTime1 = new System.TimeSpan(most1.Ticks);
-                        System.TimeSpan endTime1 = new System.TimeSpan(DateTime.Now.Ticks);
-                        System.TimeSpan diff1 = startTime1.Subtract(endTime1).Duration();
-
                         diff = GetDayDiff(most1.ToString());
                         cRow = cRow.Replace("{DayDiff}", diff);
 
@@ -337,8 +331,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
                             {
                                 for (int d = displayMode - fmlist.Count % displayMode, c = 0; c < d; c++)
                                 {
-                                    string tdString = "<td></td>";
-                                    tempRow.Append(tdString);
+                                    tempRow.Append("<td></td>");
                                 }
                             }
                             stbRow.AppendLine(fStyle.Replace(rowTempStrForums, tempRow.ToString()));
@@ -347,7 +340,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
                     }
                 }
                 tempGroup = tempGroup.Replace(cStyle, stbRow.ToString());
-                stbGroup.AppendLine(strForums.ToString().Replace(strForums, tempGroup.ToString()));
+                stbGroup.AppendLine(strForums.Replace(strForums, tempGroup));
                 stbRow = new StringBuilder();
             }
             FourmList.Text = str.Replace(str, stbGroup.ToString());
@@ -366,9 +359,6 @@ public partial class Forum_ShowForum : System.Web.UI.Page
 
             objPage.CurrentPageIndex = CurrentPageNum;
             objPage.PageSize = 10;
-            // 获得list中一页的行数。
-            int pageSize = objPage.PageSize;
-
             // 获得list中的行数。
             int pageCount = objPage.Count;
 
@@ -630,14 +620,13 @@ public partial class Forum_ShowForum : System.Web.UI.Page
 
     private M_BBS_Forums GetForumName(int fid)
     {
-        M_BBS_Forums model = fll.GetSelect(fid);
-        return model;
+        return fll.GetSelect(fid);
     }
 
     protected string ForumList(int fid)
     {
         M_BBS_Forums model = fll.GetSelect(fid);
-        forud = "<a href=ShowForum.aspx?fid=" + model.ForumID + ">" + model.ForumName + "</a> » " + forud;
+        forumPath = "<a href=ShowForum.aspx?fid=" + model.ForumID + ">" + model.ForumName + "</a> » " + forumPath;
 
         if (model.ParentID > 0)
         {
@@ -645,7 +634,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
         }
 
 
-        return forud;
+        return forumPath;
     }
 
     protected string GetThreadImg(object s)
@@ -823,7 +812,7 @@ public partial class Forum_ShowForum : System.Web.UI.Page
             }
             if (diffTime.Days >= 2)
             {
-                diff = " 前天 " + most.ToShortTimeString(); ;
+                diff = " 前天 " + most.ToShortTimeString();
 
             }
             if (diffTime.Days >= 3)
