@@ -105,10 +105,6 @@ public partial class Forum_Default : System.Web.UI.Page
             UserTotal.Text = ull.GetUserNameListTotal("").ToString();
             GetLocalTimespan();
 
-            int nusers = oll.Select_AllCount();
-
-            B_BBS_Users busers = new B_BBS_Users();
-
             B_BBS_Threads bt = new B_BBS_Threads();
             // The two strings cover today from midnight to the last second; they are built from
             // the server's short date format, so the query side must parse that format.
@@ -128,7 +124,7 @@ public partial class Forum_Default : System.Web.UI.Page
             BaseOnline = SiteConfig.BbsHomeShow.BestOnline;
             BaseOnlineTime = SiteConfig.BbsHomeShow.BestOnlineTime;
 
-            Allonline = oll.Select_AllCount(); ;
+            Allonline = oll.Select_AllCount();
             #region 生成论坛列表
             // DisplayMode greater than zero picks template "a", otherwise "b". The choice is
             // overwritten below: only a group chosen by ghid keeps it, and the per-group loop
@@ -217,42 +213,42 @@ public partial class Forum_Default : System.Web.UI.Page
 
                 lTemplate = xdoc.SelectNodes("//template").Item(0).OuterXml; //板块列表项模板
 
-                string strYJLForum = str.ToString().Replace("{GroupName}", dr["GroupName"].ToString());
+                string strYJLForum = str.Replace("{GroupName}", dr["GroupName"].ToString());
                 strYJLForum = strYJLForum.Replace("{Groupid}", dr["GroupID"].ToString());
 
                 DataTable childDT = fll.GetSelectByGroupID(DataConverter.CLng(dr["GroupID"]));
 
                 StringBuilder _lTmp = new StringBuilder();
 
-                int ss = 0;
+                int _boardsInLine = 0;
 
-                int _rowCls = 0;
+                int _boardCount = 0;
 
                 string lineListTemplate = lXtemp
-                    .ToString().Replace("{GroupName}", dr["GroupName"].ToString());
+                    .Replace("{GroupName}", dr["GroupName"].ToString());
                 lineListTemplate =
                             lineListTemplate.Replace("{Groupid}", dr["GroupID"].ToString());
                 string lsub = sXtemp
-                    .ToString().Replace("{GroupName}", dr["GroupName"].ToString());
+                    .Replace("{GroupName}", dr["GroupName"].ToString());
                 lsub =
                             lsub.Replace("{Groupid}", dr["GroupID"].ToString());
 
                 foreach (System.Data.DataRow dto in childDT.Rows)
                 {
-                    ss++;
-                    _rowCls++;
+                    _boardsInLine++;
+                    _boardCount++;
                     string _str = sTemplate;
-                    XmlDocument xdoc22 = new XmlDocument();
+                    XmlDocument xdocForum = new XmlDocument();
                     // Each board template must be well-formed XML on its own, or LoadXml throws.
-                    xdoc22.LoadXml(_str);
-                    long todt = DataConverter.CLng(dto["TotalThreads"].ToString());
-                    long tdot = DataConverter.CLng(dto["TotalPosts"].ToString());
+                    xdocForum.LoadXml(_str);
+                    long totalThreads = DataConverter.CLng(dto["TotalThreads"].ToString());
+                    long totalPosts = DataConverter.CLng(dto["TotalPosts"].ToString());
                     // A board with no threads and no posts shows "never" in the last-post cell, or
                     // "nobody has posted" in the second paragraph. Layouts without that cell also
                     // lose the "new" class.
-                    if ((todt == 0) && (tdot == 0))
+                    if ((totalThreads == 0) && (totalPosts == 0))
                     {
-                        XmlNodeList xnlp = xdoc22.SelectNodes("//td[@class='forumlast']");
+                        XmlNodeList xnlp = xdocForum.SelectNodes("//td[@class='forumlast']");
                         if (xnlp.Count > 0)
                         {
                             string _strP;
@@ -261,7 +257,7 @@ public partial class Forum_Default : System.Web.UI.Page
                         }
                         else
                         {
-                            XmlNode xnip = xdoc22.SelectSingleNode("//th[@class='new']");
+                            XmlNode xnip = xdocForum.SelectSingleNode("//th[@class='new']");
                             XmlNodeList xnlp2 = xnip.SelectNodes("//p");
                             if (xnlp2.Count == 2)
                             {
@@ -294,33 +290,33 @@ public partial class Forum_Default : System.Web.UI.Page
                         _str = _str.Replace("{ForumDescription}", "");
                     }
 
-                    string _tmSr = "";
-                    string _strAr = "";
+                    string _moderated = "";
+                    string _moderatorLinks = "";
                     if (dto["Moderated"] != null)
                     {
-                        _tmSr = dto["Moderated"].ToString();
-                        if (_tmSr != "")
+                        _moderated = dto["Moderated"].ToString();
+                        if (_moderated != "")
                         {
                             // Moderators are stored as a "|"-separated list; empty pieces from
                             // "a||b" or a trailing "|" are dropped.
-                            if (_tmSr.IndexOf("|") > -1)
+                            if (_moderated.IndexOf("|") > -1)
                             {
-                                string[] _tarr = _tmSr.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+                                string[] _tarr = _moderated.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
                                 foreach (string _item in _tarr)
                                 {
-                                    _strAr = _strAr + "<a href=space.aspx?username=" + Server.UrlEncode(_item) + " title=\"" + Server.HtmlEncode(_item) + "\">" + Server.HtmlEncode(_item) + "</a> ";
+                                    _moderatorLinks = _moderatorLinks + "<a href=space.aspx?username=" + Server.UrlEncode(_item) + " title=\"" + Server.HtmlEncode(_item) + "\">" + Server.HtmlEncode(_item) + "</a> ";
                                 }
                             }
                             else
                             {
-                                _strAr = _strAr + "<a href=space.aspx?username=" + Server.UrlEncode(dto["Moderated"].ToString()) + " title=\"" + Server.HtmlEncode(dto["Moderated"].ToString()) + "\">" + Server.HtmlEncode(dto["Moderated"].ToString()) + "</a> ";
+                                _moderatorLinks = _moderatorLinks + "<a href=space.aspx?username=" + Server.UrlEncode(dto["Moderated"].ToString()) + " title=\"" + Server.HtmlEncode(dto["Moderated"].ToString()) + "\">" + Server.HtmlEncode(dto["Moderated"].ToString()) + "</a> ";
                             }
                         }
 
                     }
-                    if (_strAr != "")
+                    if (_moderatorLinks != "")
                     {
-                        _str = _str.Replace("{Moderated}", "<p>版主：" + _strAr + "</p>");
+                        _str = _str.Replace("{Moderated}", "<p>版主：" + _moderatorLinks + "</p>");
                     }
                     else
                     {
@@ -340,23 +336,22 @@ public partial class Forum_Default : System.Web.UI.Page
                     _lTmp.AppendLine(_str);
                     // A line is flushed each time colval boards have been collected. With colval
                     // 3, boards 3, 6, … close a line.
-                    if (ss % colval == 0)
+                    if (_boardsInLine % colval == 0)
                     {
                         _tMp.AppendLine(
                         lsub
                             .Replace(lTemplate, _lTmp.ToString()));
                         _lTmp = new StringBuilder();
-                        ss = 0;
+                        _boardsInLine = 0;
                     }
-                    else if (childDT.Rows.Count == _rowCls)
+                    else if (childDT.Rows.Count == _boardCount)
                     {
                         if (strType == "a")
                         {
-                            int gsagao = colval - (childDT.Rows.Count % colval);
-                            for (int booa = 0; booa < gsagao; booa++)
+                            int emptyCells = colval - (childDT.Rows.Count % colval);
+                            for (int cell = 0; cell < emptyCells; cell++)
                             {
-                                string str99 = "<td></td>";
-                                _lTmp.Append(str99);
+                                _lTmp.Append("<td></td>");
                             }
                         }
                         _tMp.AppendLine(
@@ -372,7 +367,7 @@ public partial class Forum_Default : System.Web.UI.Page
 
 
 
-                _strContent.AppendLine(str.ToString().Replace(str, strYJLForum.ToString()));
+                _strContent.AppendLine(str.Replace(str, strYJLForum));
                 _tMp = new StringBuilder();
             }
 
