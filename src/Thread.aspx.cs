@@ -89,11 +89,11 @@ public partial class Forum_Thread : System.Web.UI.Page
             lblCont.Text = Server.HtmlEncode(model.Description);
             //绑定楼主用户信息
             lblUserName.Text = model.PostAuthor;
-            string p = model.PostAuthor;
+            string author = model.PostAuthor;
 
             //获取当前帖子楼主相关信息
-            this.bbsuser = user.GetBBsUserByName(p);
-            topuserface = this.GetUserFace(p);
+            this.bbsuser = user.GetBBsUserByName(author);
+            topuserface = this.GetUserFace(author);
             selfface = this.GetUserFace(ull.GetLogin().UserName);
             lblTotalPosts.Text = bbsuser.TotalPosts.ToString();
             lblUserMoney.Text = bbsuser.UserMoney.ToString();
@@ -129,15 +129,14 @@ public partial class Forum_Thread : System.Web.UI.Page
             this.Repeater1.DataBind();
             int TotalPages = dtsPostList.PageCount;
             CurrentPageNum = dtsPostList.CurrentPageIndex;
-            int rrepcounts = postB.GetReplyCounts(tid, postM.PostID);
-            int pages = rrepcounts;
-            if (PostCount % 10 == 0)
+            int pages = postB.GetReplyCounts(tid, postM.PostID);
+            if (PostCount % dtsPostList.PageSize == 0)
             {
-                pages = PostCount / 10;
+                pages = PostCount / dtsPostList.PageSize;
             }
             else
             {
-                pages = PostCount / 10 + 1;
+                pages = PostCount / dtsPostList.PageSize + 1;
             }
             int i = 1;
             if ((Request.QueryString["page"] != null))
@@ -281,19 +280,18 @@ public partial class Forum_Thread : System.Web.UI.Page
     }
     private M_BBS_Forums GetForumName(int fid)
     {
-        M_BBS_Forums fmodel = fll.GetSelect(fid);
-        return fmodel;
+        return fll.GetSelect(fid);
     }
-    private void Bind(bool IsL)
+    private void Bind(bool showAll)
     {
         int tid = DataConverter.CLng(Request.QueryString["ThreadID"]);
-        if (IsL == true)
+        if (showAll == true)
         {
             this.dt = bpost.GetPostByTid(tid);
             this.Repeater1.DataSource = bpost.GetPostByTid(tid);
             this.Repeater1.DataBind();
         }
-        else if (IsL == false)
+        else if (showAll == false)
         {
 
             M_BBS_Posts model = new M_BBS_Posts();
@@ -410,7 +408,7 @@ public partial class Forum_Thread : System.Web.UI.Page
     }
     protected string GetRegisterTime(string username)
     {
-        return user.GetBBsUserByName(username).UserRegisterTime.ToLongDateString().ToString();
+        return user.GetBBsUserByName(username).UserRegisterTime.ToLongDateString();
     }
     protected int GetTotalPosts(string username)
     {
