@@ -70,11 +70,6 @@ public class Forum_Topic : System.Web.UI.Page
         Page.RegisterClientScriptBlock("script", "<script language=\"JavaScript\" type=\"text/javascript\">InitThemes('default');</script>");
 
 
-        Table Tab1 = new Table();
-        Tab1.Style.Add("width", "100%");
-        Tab1.HorizontalAlign = HorizontalAlign.Center;
-
-
         int forumid = DataConverter.CLng(Request.QueryString["fid"]);
 
         M_BBS_Forums ml = fll.GetSelect(forumid);
@@ -116,13 +111,13 @@ public class Forum_Topic : System.Web.UI.Page
     }
     protected void postsubmit_Click(object sender, EventArgs e)
     {
-        int TreadID = DataConverter.CLng(Request.QueryString["ThreadID"]);
+        int ThreadID = DataConverter.CLng(Request.QueryString["ThreadID"]);
         int ForumId = DataConverter.CLng(Request.QueryString["FID"]);
-        mbth = tll.GetSelect(TreadID);
+        mbth = tll.GetSelect(ThreadID);
 
 		if (mbth.IsLocked == 1)
         {
-            function.JsAlert("对不起，本帖被锁定，不能发表回复!", "Thread.aspx?ThreadID=" + TreadID);
+            function.JsAlert("对不起，本帖被锁定，不能发表回复!", "Thread.aspx?ThreadID=" + ThreadID);
             return;
         }
 
@@ -131,28 +126,27 @@ public class Forum_Topic : System.Web.UI.Page
 
         M_BBS_Posts ml = new M_BBS_Posts();
         B_BBS_Posts bl = new B_BBS_Posts();
-        ml = bl.GetSelectZposts(TreadID);
+        ml = bl.GetSelectZposts(ThreadID);
 
-        mbp.ThreadID = TreadID;
+        mbp.ThreadID = ThreadID;
         mbp.Body = TxtBody.Text;
         mbp.PostDate = DateTime.Now;
         mbp.ParentID = ml.PostID;
         usfo = ull.GetLogin();
         mbp.PostAuthor = usfo.UserName;
-        mbp.Body = TxtBody.Text;
 
         int count = pll.GetInsert(mbp);
 
         if (count > 0)
         {
-            tll.AddThreadTotalReplies(TreadID);
-            tll.AddThreadTotalViews(TreadID);
-            function.JsAlert("回贴成功！", "Thread.aspx?ThreadID=" + TreadID + "&FID=" + ForumId);
+            tll.AddThreadTotalReplies(ThreadID);
+            tll.AddThreadTotalViews(ThreadID);
+            function.JsAlert("回贴成功！", "Thread.aspx?ThreadID=" + ThreadID + "&FID=" + ForumId);
             return;
         }
         else
         {
-            function.JsAlert("回贴失败！", "Thread.aspx?ThreadID=" + TreadID + "&FID=" + ForumId);
+            function.JsAlert("回贴失败！", "Thread.aspx?ThreadID=" + ThreadID + "&FID=" + ForumId);
         }
     }
 }
